@@ -129,7 +129,6 @@ public class Game_Manager : MonoBehaviour {
         cls_TheActivity = new AndroidJavaClass("com.mygame.pupucar.AdsStart");
         cls_TheActivity.CallStatic("LoadAd");
 
-        UI_HiScore.text = Game_HiScore.ToString();
 		UI_PScore.text  = Game_PScore.ToString();
         Game_Round = PlayerPrefs.GetInt("Game_Round");
         Game_HiScore = PlayerPrefs.GetInt("Game_HiScore");
@@ -137,6 +136,7 @@ public class Game_Manager : MonoBehaviour {
         {
             Game_HiScore = 50000;
         }
+        UI_HiScore.text = Game_HiScore.ToString();
         if (Game_Round <= 1)
         {
             Game_Round = 1;
@@ -801,6 +801,7 @@ public class Game_Manager : MonoBehaviour {
     {   
         Game_Status = GAME_READYGO;
         UI_SysInfo.gameObject.SetActive(false);
+        CancelInvoke("Game_1Stimer");
         InvokeRepeating("Game_1Stimer", 2f, 1);
         Invoke("Enemy_Start", 2);
 
