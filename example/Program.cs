@@ -18,8 +18,7 @@ public static class Host
     public static void Main(string[] args)
     {
         MenuStart.Input_Dpad = args.Contains("--dpad");
-        Load("Game");
-        Run(Frame);
+        Command(new[] { "load", "Game" });
         Console.WriteLine(Status());
         for (string line; (line = Console.ReadLine()) != null;)
         {
