@@ -50,7 +50,7 @@ public static class Host
             case "key": Input.keys.Add(Enum.Parse<KeyCode>(words[1])); break;
             case "press": answer = Press(words[1], numbers.Skip(1).ToArray()); break;
             case "drive": Manager.Player.transform.position = new Vector3(numbers[0], numbers[1], 0); break;
-            case "flag": Manager.Player.transform.position = Live().First(o => o.GetComponent<FlagAI>() != null).transform.position; break;
+            case "flag": Manager.Player.transform.position = Flags().First().transform.position; break;
             default: throw new ArgumentException("unknown command " + words[0]);
         }
         Run(Frame);
@@ -88,6 +88,8 @@ public static class Host
 
     public static IEnumerable<GameObject> Live() => Engine.Objects.Where(Engine.Live);
     public static IEnumerable<GameObject> Named(string prefix) => Live().Where(o => o.name.StartsWith(prefix));
+    //the flags standing, in the order FlagGenerator placed them
+    public static List<GameObject> Flags() => Live().Where(o => o.GetComponent<FlagAI>() != null).ToList();
 
     static void Game()
     {
@@ -176,7 +178,7 @@ public static class Host
             + $" fuel={game.game_fuel} gauge={gauge.image?.name}:{gauge.rect.width:0.0}"
             + Shown("info", game.UI_SysInfo) + Shown("popup", game.UITempScore) + Shown("dialog", game.DialogText, game.DialogGameOver)
             + $" dpad={pressed?.name ?? "-"} input={(game.joystic_controller.activeSelf ? "joystick" : "pads")}"
-            + $" flags={Live().Count(o => o.GetComponent<FlagAI>() != null)} stones={Named("Stone").Count()} enemies={Named("Enemy").Count()}"
+            + $" flags={Flags().Count} stones={Named("Stone").Count()} enemies={Named("Enemy").Count()}"
             + $" clips={string.Join(",", audio.played.Select(c => c.name))}" + (audio.isPlaying ? " music=" + audio.clip.name : "");
         audio.played.Clear();
         return line;

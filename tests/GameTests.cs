@@ -25,7 +25,6 @@ public class GameTests
 
     static void Wait(float seconds) => Host.Run(seconds);
     static void Do(params string[] command) => Host.Command(command);
-    static List<GameObject> Flags() => Host.Live().Where(o => o.GetComponent<FlagAI>() != null).ToList();
     static int Lives(Game_Manager game) => new[] { game.UI_life1, game.UI_life2, game.UI_life3, game.UI_life4, game.UI_life5 }.Count(i => i.gameObject.activeSelf);
     static List<string> Played(Game_Manager game) => game.GetComponent<AudioSource>().played.Select(c => c.name).ToList();
     static Vector2 At(GameObject go) => go.transform.position;
@@ -51,7 +50,7 @@ public class GameTests
         Assert.Equal(new Vector3(-3, 3, -10), game.MyCamera.transform.position);
         Assert.Equal(new[] { true, false, false, true, false, false }, new[] { game.Wall1, game.Wall2, game.Wall3, game.Tree1, game.Tree2, game.Tree3 }.Select(o => o.activeSelf));
         Assert.Equal(new Vector2(-3, -6), At(Host.Named("Enemy").Single()));
-        var flags = Flags();
+        var flags = Host.Flags();
         Assert.Equal(10, flags.Count);
         Assert.Equal(new[] { true, false }, flags.Take(2).Select(f => f.GetComponent<FlagAI>().flag_special));
         Assert.Equal(new Vector2(-17, 60), At(flags[0]));
@@ -91,8 +90,8 @@ public class GameTests
         PlayerPrefs.SetInt("Game_Round", 3);
         var game = Start();
         Assert.Equal(("Round 3", "Challenging Stage", true), (game.UI_Round.text, game.UI_SysInfo.text, game.redcar_freeze));
-        Assert.Equal((6, 5, 10), (Host.Named("Enemy").Count(), Host.Named("Stone").Count(), Flags().Count));
-        Assert.Equal(new Vector2(14, 20), At(Flags()[0]));
+        Assert.Equal((6, 5, 10), (Host.Named("Enemy").Count(), Host.Named("Stone").Count(), Host.Flags().Count));
+        Assert.Equal(new Vector2(14, 20), At(Host.Flags()[0]));
         Wait(1.5f);
         Assert.Equal(Game_Manager.GAME_READYGO, game.Game_Status);
         Wait(2);
@@ -165,7 +164,7 @@ public class GameTests
     public void Flags_OnlyThePlayerCarCollects_AndTheSpecialMarkBlinks()
     {
         var game = Start();
-        var special = Flags()[0];
+        var special = Host.Flags()[0];
         var mark = special.GetComponent<FlagAI>().flagMark;
         Assert.Same(special.transform, mark.transform.parent);
         Wait(0.55f);
@@ -175,17 +174,17 @@ public class GameTests
 
         Host.Named("Enemy").Single().transform.position = special.transform.position;
         Wait(Host.Frame);
-        Assert.Equal((10, "0"), (Flags().Count, game.UI_PScore.text));
+        Assert.Equal((10, "0"), (Host.Flags().Count, game.UI_PScore.text));
         Do("flag");
-        Assert.Equal(9, Flags().Count);
-        Assert.DoesNotContain(special, Flags());
+        Assert.Equal(9, Host.Flags().Count);
+        Assert.DoesNotContain(special, Host.Flags());
     }
 
     [Fact]
     public void Scoring_NthFlagScoresNx100_DoubledFromTheSpecialOn_WithAFloatingPopup()
     {
         var game = Start();
-        var first = Flags()[1].transform.position;
+        var first = Host.Flags()[1].transform.position;
         Do("drive", first.x.ToString(), first.y.ToString());
         Assert.Equal(("100", "+ 100"), (game.UI_PScore.text, game.UITempScore.text));
         Do("flag");
@@ -227,7 +226,7 @@ public class GameTests
         Assert.Equal((Game_Manager.GAME_PASSED, fuel), (game.Game_Status, game.game_fuel));
         Wait(0.5f);
         Assert.Equal(("Round 2", "Round 2", 2), (game.UI_Round.text, game.UI_SysInfo.text, PlayerPrefs.GetInt("Game_Round")));
-        Assert.Equal((10, 1, 120), (Flags().Count, Host.Named("Stone").Count(), game.game_fuel));
+        Assert.Equal((10, 1, 120), (Host.Flags().Count, Host.Named("Stone").Count(), game.game_fuel));
     }
 
     [Fact]
@@ -264,7 +263,7 @@ public class GameTests
         var game = Start();
         Wait(4);
         Do("flag");
-        var (flags, player) = (Flags(), game.Player);
+        var (flags, player) = (Host.Flags(), game.Player);
         game.Player_Explosion();
         Assert.Equal(2, Lives(game));
         Wait(1);
@@ -273,7 +272,7 @@ public class GameTests
         Assert.Equal((Game_Manager.GAME_PREPARE, 120, "200"), (game.Game_Status, game.game_fuel, game.UI_PScore.text));
         Assert.NotSame(player, game.Player);
         Assert.Equal(new Vector2(-3, 0), At(game.Player));
-        Assert.Equal(flags, Flags());
+        Assert.Equal(flags, Host.Flags());
         Wait(1.5f);
         Assert.Equal(Game_Manager.GAME_READYGO, game.Game_Status);
     }
@@ -288,9 +287,9 @@ public class GameTests
         game.Player_Explosion();
         Wait(1.1f);
         Assert.Equal(Game_Manager.GAME_PASSED, game.Game_Status);
-        Assert.Empty(Flags());
+        Assert.Empty(Host.Flags());
         Wait(0.4f);
-        Assert.Equal(("Round 4", 10), (game.UI_Round.text, Flags().Count));
+        Assert.Equal(("Round 4", 10), (game.UI_Round.text, Host.Flags().Count));
     }
 
     [Fact]
