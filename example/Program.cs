@@ -173,14 +173,16 @@ public static class Host
         var lives = typeof(Game_Manager).GetFields().Count(f => f.Name.StartsWith("UI_life") && ((Image)f.GetValue(game)).gameObject.activeSelf);
         var gauge = GUI.draws.LastOrDefault();
         var pressed = new[] { game.Upbut, game.Dnbut, game.Leftbut, game.Rightbut }.FirstOrDefault(b => b.GetComponent<Image>().sprite == game.Dpadp);
-        var audio = game.GetComponent<AudioSource>();
+        var audio = game.gameObject.GetComponents<AudioSource>();
+        var music = audio.FirstOrDefault(a => a.isPlaying);
         var line = $"t={time} {status} \"{game.UI_Round.text}\" score={game.UI_PScore.text} hi={game.UI_HiScore.text} lives={lives}"
             + $" fuel={game.game_fuel} gauge={gauge.image?.name}:{gauge.rect.width:0.0}"
             + Shown("info", game.UI_SysInfo) + Shown("popup", game.UITempScore) + Shown("dialog", game.DialogText, game.DialogGameOver)
             + $" dpad={pressed?.name ?? "-"} input={(game.joystic_controller.activeSelf ? "joystick" : "pads")}"
             + $" flags={Flags().Count} stones={Named("Stone").Count()} enemies={Named("Enemy").Count()}"
-            + $" clips={string.Join(",", audio.played.Select(c => c.name))}" + (audio.isPlaying ? " music=" + audio.clip.name : "");
-        audio.played.Clear();
+            + $" clips={string.Join(",", audio.SelectMany(a => a.played).Select(c => c.name))}" + (music != null ? " music=" + music.clip.name : "");
+        foreach (var source in audio)
+            source.played.Clear();
         return line;
     }
 

@@ -99,6 +99,7 @@ public class Game_Manager : MonoBehaviour {
     public static int GAME_PAUSE = 6;
     public static int GAME_OVER = 7;
     public int Game_Status = 0;
+    private int Game_Status_Paused = 0;
 
     private float GUIscoreDisplayTime = 0;
     private Vector2 UItempscorePosition;
@@ -106,7 +107,7 @@ public class Game_Manager : MonoBehaviour {
 	void Start () {
 
         audioSource = GetComponent<AudioSource>();
-        audioBG = GetComponent<AudioSource>();
+        audioBG = gameObject.AddComponent<AudioSource>();
 
         if (MenuStart.Input_Dpad)
         {
@@ -200,8 +201,9 @@ public class Game_Manager : MonoBehaviour {
 
     private void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKey(KeyCode.Escape) && Game_Status != GAME_OVER)
         {
+            if (Game_Status != GAME_PAUSE) Game_Status_Paused = Game_Status;
             Game_Status = GAME_PAUSE;
             DialogGameOver.gameObject.SetActive(true);
             DialogBut2.gameObject.SetActive(true);
@@ -755,7 +757,7 @@ public class Game_Manager : MonoBehaviour {
             audioSource.PlayOneShot(sound_eat_special);
         }
 
-        if (Game_PScore > 50000)
+        if (Game_PScore > Game_HiScore)
         {
             UI_HiScore.text = Game_PScore.ToString();
         }
@@ -811,7 +813,7 @@ public class Game_Manager : MonoBehaviour {
     {
         Draw_Rest_Cars();
         PlayerPrefs.SetInt("Game_Round", Game_Round);
-        if(Game_PScore > 50000) PlayerPrefs.SetInt("Game_HiScore", Game_PScore);
+        if(Game_PScore > Game_HiScore) PlayerPrefs.SetInt("Game_HiScore", Game_PScore);
 
         if(Game_Round == 3 || Game_Round == 7 || Game_Round == 13 || Game_Round == 17)
         {
@@ -878,7 +880,7 @@ public class Game_Manager : MonoBehaviour {
     public void Dialog_Cancel_But()
     {
         DialogGameOver.gameObject.SetActive(false);
-        Game_Status = GAME_PLAYING;
+        if (Game_Status == GAME_PAUSE) Game_Status = Game_Status_Paused;
     }
 
 

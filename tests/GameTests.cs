@@ -27,6 +27,7 @@ public class GameTests
     static void Do(params string[] command) => Host.Command(command);
     static int Lives(Game_Manager game) => new[] { game.UI_life1, game.UI_life2, game.UI_life3, game.UI_life4, game.UI_life5 }.Count(i => i.gameObject.activeSelf);
     static List<string> Played(Game_Manager game) => game.GetComponent<AudioSource>().played.Select(c => c.name).ToList();
+    static AudioSource Music(Game_Manager game) => game.gameObject.GetComponents<AudioSource>()[1];
     static Vector2 At(GameObject go) => go.transform.position;
     static Vector2 Car(string name) => At(Host.Named(name).Single());
     static Animator CarAnimator(string name) => Host.Named(name).Single().GetComponent<Animator>();
@@ -67,14 +68,14 @@ public class GameTests
         Assert.False(game.UI_SysInfo.gameObject.activeSelf);
         Assert.Equal("sound_start", Played(game).Last());
         Wait(1);
-        var music = game.GetComponent<AudioSource>();
+        var music = Music(game);
         Assert.Equal(Game_Manager.GAME_PLAYING, game.Game_Status);
         Assert.True(music.isPlaying && music.loop);
         Assert.Equal("sound_bg", music.clip.name);
     }
 
     [Fact]
-    public void Start_WithDpad_ShowsThePads_AndASavedHiScoreAbove50000()
+    public void Start_WithDpad_ShowsThePads_AndASavedHiScoreAbove50000_ThatALowerScoreKeeps()
     {
         MenuStart.Input_Dpad = true;
         PlayerPrefs.SetInt("Game_HiScore", 62000);
@@ -82,6 +83,9 @@ public class GameTests
         Assert.False(game.joystic_controller.activeSelf);
         Assert.True(game.uppad.activeSelf && game.dnpad.activeSelf && game.leftpad.activeSelf && game.rightpad.activeSelf);
         Assert.Equal("62000", game.UI_HiScore.text);
+        for (var round = 1; round <= 5; round++)
+            ClearRound();
+        Assert.Equal(("55000", 62000), (game.UI_PScore.text, PlayerPrefs.GetInt("Game_HiScore")));
     }
 
     [Fact]
@@ -238,7 +242,7 @@ public class GameTests
         Wait(1);
         Assert.Equal(("You Win", Game_Manager.GAME_OVER), (game.DialogText.text, game.Game_Status));
         Assert.True(game.DialogGameOver.gameObject.activeSelf);
-        Assert.False(game.DialogBut2.gameObject.activeSelf || game.GetComponent<AudioSource>().isPlaying);
+        Assert.False(game.DialogBut2.gameObject.activeSelf || Music(game).isPlaying);
         Assert.Contains("com.mygame.pupucar.AdsStart.displayInterstitial", log.ToString());
     }
 
@@ -310,7 +314,7 @@ public class GameTests
         Assert.NotEqual(Game_Manager.GAME_OVER, game.Game_Status);
         Wait(0.1f);
         Assert.Equal(("Game Over", Game_Manager.GAME_OVER, 0), (game.DialogText.text, game.Game_Status, Lives(game)));
-        Assert.False(game.DialogBut2.gameObject.activeSelf || game.GetComponent<AudioSource>().isPlaying);
+        Assert.False(game.DialogBut2.gameObject.activeSelf || Music(game).isPlaying);
         Assert.Contains("com.mygame.pupucar.AdsStart.displayInterstitial", log.ToString());
         Do("press", "Dialog_OK_But");
         Assert.Single(Host.Named("keyman"));
