@@ -7,7 +7,7 @@ public class Car_Demo : MonoBehaviour {
 	private Vector2 _dest = Vector2.zero;
 	private Vector2 _dir = Vector2.zero;
 	private Vector2 _nextDir = Vector2.zero;
-	private Vector2 PlayerStratPosition = new Vector2 (-3, 0);
+	private Vector2 PlayerStartPosition = new Vector2 (-3, 0);
 
 	public GameObject CloudObj;
 	public GameObject CloudObj6;
@@ -25,13 +25,13 @@ public class Car_Demo : MonoBehaviour {
 	}
 
 	private bool is_stuck;
-	private bool clousd_is_outing;
+	private bool clouds_is_outing;
 	void Update (){
 		float work_speed = speed * Time.deltaTime;
 		transform.position = Vector3.MoveTowards(transform.position, _dest, work_speed);
 
 		if(is_stuck) {
-			if(iSColoudExist(_dir)){
+			if(isCloudExist(_dir)){
 			}else{
 				is_stuck = false;
 			}
@@ -43,7 +43,7 @@ public class Car_Demo : MonoBehaviour {
 
 		GoAnimator ();				
 	}
-	private bool iSColoudExist(Vector2 direction){
+	private bool isCloudExist(Vector2 direction){
 		Vector2 pos = transform.position;
 		direction += new Vector2(direction.x * 0.45f,direction.y * 0.45f);
 
@@ -103,7 +103,7 @@ public class Car_Demo : MonoBehaviour {
 
 	void Fire_Clouds3(){
 		Clouds_Out(7);
-		clousd_is_outing = false;
+		clouds_is_outing = false;
 	}
 	void Fire_Clouds2(){
 		Clouds_Out(6);

@@ -81,8 +81,8 @@ public class Game_Manager : MonoBehaviour {
 	private int Game_Lifes = 3;
     public int Game_Round = 1;
 
-    private Vector2 PlayerStratPosition = new Vector2(-3f, 0f);
-    private Vector3 CameraStratPosition = new Vector3(-3f, 3f, -10f);
+    private Vector2 PlayerStartPosition = new Vector2(-3f, 0f);
+    private Vector3 CameraStartPosition = new Vector3(-3f, 3f, -10f);
 
     public bool redcar_freeze;
     private bool go_next_after_dead;
@@ -182,9 +182,9 @@ public class Game_Manager : MonoBehaviour {
 
             //Start Car
             Player = Instantiate(BlueCar, new Vector3(-3,0,0), transform.rotation) as GameObject;
-            Player.transform.position = PlayerStratPosition;
+            Player.transform.position = PlayerStartPosition;
 
-            MyCamera.transform.position = CameraStratPosition;
+            MyCamera.transform.position = CameraStartPosition;
 
            Enemies_Genrator();
 
@@ -243,7 +243,7 @@ public class Game_Manager : MonoBehaviour {
 
 
         //<<< Lifepower bar
-        float fxa = fuellevel * lifepw2 / total_fuel;
+        float fuelwidth = fuellevel * lifepw2 / total_fuel;
         float percent = ((float)fuellevel)/((float)total_fuel);
     
         GUI.DrawTexture(new Rect(lifepx, lifepy, lifepw, lifeph), gui_hpbot);
@@ -251,9 +251,9 @@ public class Game_Manager : MonoBehaviour {
 
             
         if (percent > 0.3f)
-            GUI.DrawTexture(new Rect(lifepx2, lifepy2, fxa, lifeph2), gui_hpgood);
+            GUI.DrawTexture(new Rect(lifepx2, lifepy2, fuelwidth, lifeph2), gui_hpgood);
         else
-            GUI.DrawTexture(new Rect(lifepx2, lifepy2, fxa, lifeph2), gui_hplow);
+            GUI.DrawTexture(new Rect(lifepx2, lifepy2, fuelwidth, lifeph2), gui_hplow);
         
         //<<< dpad
         if (is_right)
@@ -633,8 +633,8 @@ public class Game_Manager : MonoBehaviour {
         Game_Status = GAME_PREPARE;
         game_fuel =  MAX_FUEL;
         Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation) as GameObject;
-        Player.transform.position = PlayerStratPosition;
-        MyCamera.transform.position = CameraStratPosition;
+        Player.transform.position = PlayerStartPosition;
+        MyCamera.transform.position = CameraStartPosition;
         Enemies_Genrator();
         Invoke("Round_Ready", 1.5f);
     }
@@ -837,10 +837,10 @@ public class Game_Manager : MonoBehaviour {
         Game_Status = GAME_PREPARE;
         
         Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation) as GameObject;
-        Player.transform.position = PlayerStratPosition;
+        Player.transform.position = PlayerStartPosition;
         BroadcastMessage("Re_Gnenerator_Flags", 1f);
       
-        MyCamera.transform.position = CameraStratPosition;
+        MyCamera.transform.position = CameraStartPosition;
         Enemies_Genrator();
         Invoke("Round_Ready", 1.5f);
     }
