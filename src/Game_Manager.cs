@@ -181,7 +181,7 @@ public class Game_Manager : MonoBehaviour {
             
 
             //Start Car
-            Player = Instantiate(BlueCar, new Vector3(-3,0,0), transform.rotation) as GameObject;
+            Player = Instantiate(BlueCar, new Vector3(-3,0,0), transform.rotation);
             Player.transform.position = PlayerStartPosition;
 
             MyCamera.transform.position = CameraStartPosition;
@@ -244,7 +244,7 @@ public class Game_Manager : MonoBehaviour {
 
         //<<< Lifepower bar
         float fuelwidth = fuellevel * lifepw2 / total_fuel;
-        float percent = ((float)fuellevel)/((float)total_fuel);
+        float percent = ((float)fuellevel)/total_fuel;
     
         GUI.DrawTexture(new Rect(lifepx, lifepy, lifepw, lifeph), gui_hpbot);
 
@@ -305,11 +305,8 @@ public class Game_Manager : MonoBehaviour {
             is_left = false;
             return;
         }
-        float movx = 0f;
-        float movy = 0f;
-
-        movx = joysticmov.x;
-        movy = joysticmov.y;
+        float movx = joysticmov.x;
+        float movy = joysticmov.y;
         if (movx < 0)
         {
             movx = movx * -1;
@@ -632,7 +629,7 @@ public class Game_Manager : MonoBehaviour {
     {
         Game_Status = GAME_PREPARE;
         game_fuel =  MAX_FUEL;
-        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation) as GameObject;
+        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation);
         Player.transform.position = PlayerStartPosition;
         MyCamera.transform.position = CameraStartPosition;
         Enemies_Genrator();
@@ -836,7 +833,7 @@ public class Game_Manager : MonoBehaviour {
         UI_Round.text = "Round " + Game_Round;
         Game_Status = GAME_PREPARE;
         
-        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation) as GameObject;
+        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation);
         Player.transform.position = PlayerStartPosition;
         BroadcastMessage("Re_Gnenerator_Flags", 1f);
       
