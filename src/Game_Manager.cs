@@ -98,8 +98,8 @@ public class Game_Manager : MonoBehaviour {
     public static int GAME_RESET = 5;
     public static int GAME_PAUSE = 6;
     public static int GAME_OVER = 7;
-    public int Game_Status = 0;
-    private int Game_Status_Paused = 0;
+    public int Game_Status = GAME_PREPARE;
+    private int Game_Status_Paused = GAME_PREPARE;
 
     private float GUIscoreDisplayTime = 0;
     private Vector2 UItempscorePosition;
@@ -181,7 +181,7 @@ public class Game_Manager : MonoBehaviour {
             
 
             //Start Car
-            Player = Instantiate(BlueCar, new Vector3(-3,0,0), transform.rotation);
+            Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
             Player.transform.position = PlayerStartPosition;
 
             MyCamera.transform.position = CameraStartPosition;
@@ -222,8 +222,8 @@ public class Game_Manager : MonoBehaviour {
     }
 
     const int MAX_FUEL = 120;
-    public int game_fuel = 120;
-    int total_fuel = 120;
+    public int game_fuel = MAX_FUEL;
+    int total_fuel = MAX_FUEL;
 
     float lifepx;
     float lifepy;
@@ -629,7 +629,7 @@ public class Game_Manager : MonoBehaviour {
     {
         Game_Status = GAME_PREPARE;
         game_fuel =  MAX_FUEL;
-        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation);
+        Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
         Player.transform.position = PlayerStartPosition;
         MyCamera.transform.position = CameraStartPosition;
         Enemies_Genrator();
@@ -833,7 +833,7 @@ public class Game_Manager : MonoBehaviour {
         UI_Round.text = "Round " + Game_Round;
         Game_Status = GAME_PREPARE;
         
-        Player = Instantiate(BlueCar, new Vector3(-3, 0, 0), transform.rotation);
+        Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
         Player.transform.position = PlayerStartPosition;
         BroadcastMessage("Re_Gnenerator_Flags", 1f);
       
