@@ -1,4 +1,4 @@
-// The jobs of shared/JOBS.md and the rules they rest on, run through the example host's scenes and
+// What the game does and the rules it rests on, run through the example host's scenes and
 // frame loop, read from the scene.
 using UnityEngine;
 using UnityEngine.UI;
