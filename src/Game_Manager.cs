@@ -182,7 +182,6 @@ public class Game_Manager : MonoBehaviour {
 
             //Start Car
             Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
-            Player.transform.position = PlayerStartPosition;
 
             MyCamera.transform.position = CameraStartPosition;
 
@@ -630,7 +629,6 @@ public class Game_Manager : MonoBehaviour {
         Game_Status = GAME_PREPARE;
         game_fuel =  MAX_FUEL;
         Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
-        Player.transform.position = PlayerStartPosition;
         MyCamera.transform.position = CameraStartPosition;
         Enemies_Genrator();
         Invoke("Round_Ready", 1.5f);
@@ -834,7 +832,6 @@ public class Game_Manager : MonoBehaviour {
         Game_Status = GAME_PREPARE;
         
         Player = Instantiate(BlueCar, PlayerStartPosition, transform.rotation);
-        Player.transform.position = PlayerStartPosition;
         BroadcastMessage("Re_Gnenerator_Flags", 1f);
       
         MyCamera.transform.position = CameraStartPosition;
